@@ -1,7 +1,7 @@
 namespace CYTAREX
 {
     using CYTAREX.Pages;
-    using CYTAREX.Services;
+    using Xamarin.CommunityToolkit.Initializer;
     using Xamarin.Essentials;
     using Xamarin.Forms;
 
@@ -18,6 +18,8 @@ namespace CYTAREX
             VersionTracking.Track();
 
             Xamarin.Forms.Device.SetFlags(new string[] { "MediaElement_Experimental" });
+
+            new XCTInitCaller().CallInit();
 
             InitializeComponent();
 

@@ -1,8 +1,6 @@
 using Realms;
 using System;
 using CYTAREX.Models;
-using CYTAREX.Services;
-using CYTAREX.Viewmodels;
 using CYTAREX.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

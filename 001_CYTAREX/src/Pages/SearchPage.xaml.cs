@@ -180,9 +180,7 @@ namespace CYTAREX.Pages
                 foreach (ListItem item in newItems) {
                     int maxlength = 70;
                     string temp = item.Text;
-                    // Case-sensitive lookup, unlike the OrdinalIgnoreCase filter above, so a match
-                    // found only by ignoring case yields -1 and the item keeps its previous Name.
-                    int index = temp.IndexOf(e.NewTextValue);
+                    int index = temp.IndexOf(e.NewTextValue, StringComparison.OrdinalIgnoreCase);
                     if (index != -1) {
                         int length = 0;
                         int start = index - 20;
