@@ -13,10 +13,12 @@ namespace CYTAREX.Tests
     /// Each test installs the app on a fresh phone, with the bundled database, and types what a
     /// user would type.
     /// </summary>
-    public class AppTests
+    public class AppTests : IDisposable
     {
         readonly Phone.Phone phone = new Phone.Phone();
         readonly string storage = Path.Combine(Path.GetTempPath(), "cytarex-" + Guid.NewGuid());
+
+        public void Dispose() => Directory.Delete(storage, true);
 
         string Launch(string realm = null)
         {
