@@ -73,13 +73,12 @@ namespace Phone
             {
                 return Run(taps[number - 1]);
             }
-            var searchBar = Find<SearchBar>(CurrentPage).FirstOrDefault();
-            if ((input == "type" || input.StartsWith("type ")) && searchBar != null)
+            if ((input == "type" || input.StartsWith("type ")) && Find<SearchBar>(CurrentPage).FirstOrDefault() is SearchBar searchBar)
             {
                 return Run(() => searchBar.Text = argument);
             }
-            var zoomed = Find<View>(CurrentPage).FirstOrDefault(v => v.GestureRecognizers.OfType<PinchGestureRecognizer>().Any());
-            if (input.StartsWith("zoom ") && double.TryParse(argument, out double scale) && zoomed != null)
+            if (input.StartsWith("zoom ") && double.TryParse(argument, out double scale)
+                && Find<View>(CurrentPage).FirstOrDefault(v => v.GestureRecognizers.OfType<PinchGestureRecognizer>().Any()) is View zoomed)
             {
                 return Run(() =>
                 {
