@@ -40,9 +40,9 @@ namespace Realms
         public string DatabasePath { get; }
     }
 
-    public class Realm
+    public class Realm : IDisposable
     {
-        readonly JObject root;
+        JObject root;
 
         // One object per stored entry, so links resolve to the same instance.
         readonly Dictionary<JObject, RealmObject> loaded = new Dictionary<JObject, RealmObject>();
@@ -75,10 +75,19 @@ namespace Realms
             throw new RealmFileAccessErrorException($"Unable to open a realm at path '{path}': not a realm file.");
         }
 
+        /// <summary>
+        /// Closes the realm: the file's contents are let go, and the realm can't be read again.
+        /// </summary>
+        public void Dispose()
+        {
+            root = null;
+            loaded.Clear();
+        }
+
         public IQueryable<T> All<T>() where T : RealmObject
             => Stored(typeof(T)).Select(o => (T)Load(typeof(T), o)).ToList().AsQueryable();
 
-        IEnumerable<JObject> Stored(Type type) => (root[type.Name] as JArray)?.Cast<JObject>() ?? Enumerable.Empty<JObject>();
+        IEnumerable<JObject> Stored(Type type) => ((root ?? throw new ObjectDisposedException(nameof(Realm)))[type.Name] as JArray)?.Cast<JObject>() ?? Enumerable.Empty<JObject>();
 
         static string Field(PropertyInfo property) => property.GetCustomAttribute<MapToAttribute>()?.Mapping ?? property.Name;
 

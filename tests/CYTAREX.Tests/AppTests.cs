@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Xamarin.Forms;
 using Xunit;
 
 // Each launch points HOME at its own storage folder, and HOME is one per process.
@@ -128,6 +129,8 @@ namespace CYTAREX.Tests
             Assert.Equal(new[] { "[ ] Photograph the hair in place", "[ ] Lift it with forceps", "[ ] Package it in a bindle" }, Rows());
             Assert.Contains("[x] Lift it with forceps", Tap("Lift it"));
             Assert.Contains("[ ] Photograph the hair in place", phone.Screen);
+            // The list clears its selection, as it does when its rows are reset.
+            ((ListView)((ContentPage)Application.Current.MainPage.Navigation.NavigationStack.Last()).Content).SelectedItem = null;
             Assert.Contains("[ ] Lift it with forceps", Tap("Lift it"));
         }
 
@@ -168,6 +171,12 @@ namespace CYTAREX.Tests
             phone.Send("type");
             Assert.Equal(all, Rows());
             Assert.StartsWith("== Content ==\ntoolbar [1] iconexample [image baseline_search_black_48dp.png]\nVehicle\n", Tap("Vehicle"));
+
+            // A picture in a section leaves the text after it searchable.
+            Launch("""{"Heading":[{"name":"Glass","type":"Type"}],"ContentObj":[{"name":"Glass","text":"{\"content\":[{\"type\":\"section\",\"sectionContent\":[{\"type\":\"image\"},{\"type\":\"text\",\"text\":\"Bag each shard\"}]}]}"}]}""");
+            Tap("baseline_search");
+            phone.Send("type shard");
+            Assert.StartsWith("Glass: ...", Assert.Single(Rows()));
         }
 
         [Fact]

@@ -50,9 +50,12 @@ namespace CYTAREX.Pages
 
         void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
         {
+            // SelectedItem is null when the selection is cleared; there is no row to toggle then.
+            if (args.SelectedItem == null)
+            {
+                return;
+            }
             _isSelectedItemTap = true;
-            // SelectedItem can be null when the selection is cleared; IndexOf then returns -1 and
-            // the indexer throws.
             _selectedItemIndex = multiSelectListItems.IndexOf((ChecklistItem)args.SelectedItem);
             multiSelectListItems[_selectedItemIndex].isItemChecked = multiSelectListItems[_selectedItemIndex].isItemChecked ? false : true;
         }

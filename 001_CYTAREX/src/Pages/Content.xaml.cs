@@ -56,7 +56,8 @@ namespace CYTAREX.Pages
             {
                 // Entries are matched by exact Name, so the key passed to the constructor must
                 // equal the stored Name.
-                var contentquery = Realms.Realm.GetInstance(config).All<ContentObj>().Where(c => c.Name == key);
+                using var realm = Realms.Realm.GetInstance(config);
+                var contentquery = realm.All<ContentObj>().Where(c => c.Name == key);
                 // The count check guarantees that First below has an element; with no match the
                 // page shows only its title.
                 if(contentquery != null && contentquery.Count() > 0)
@@ -65,14 +66,14 @@ namespace CYTAREX.Pages
                     {
                         String textResponse = contentquery.ToList().First().Text;
                         // The entry's Text field holds JSON for the content tree. If parsing or
-                        // rendering throws, the exception is swallowed and the page keeps whatever
+                        // rendering throws, the error is written out and the page keeps whatever
                         // was already added to mainStack.
                         var result = CYTAREX.Models.Contents.FromJson(textResponse);
                         AddContentToView(result.content, key, false);
                     }
                     catch (Exception e)
                     {
-                        
+                        Console.WriteLine($"Error showing the content of {key}. {e.Message}");
                     }
                 }
             } catch (Realms.Exceptions.RealmFileAccessErrorException ex)
@@ -81,7 +82,7 @@ namespace CYTAREX.Pages
             }
            
         }
-        void AddContentToView(CYTAREX.Models.Contents[] contents, string key, bool isNested)
+        void AddContentToView(CYTAREX.Models.Contents[] contents, string key, bool isNested, StackLayout parentStack = null)
         {
             var nestedStackLayout = new StackLayout();
             
@@ -153,10 +154,9 @@ namespace CYTAREX.Pages
                     CYTAREX.Models.Contents[] SectionContents = content.SectionContent;
                     // A section renders through a recursive call with isNested set. Its
                     // Description becomes the header text, and its items go into a new nested
-                    // layout that ends up in an expander appended to mainStack. A section inside a
-                    // section is also appended to mainStack, before the enclosing section's
-                    // expander.
-                    AddContentToView(SectionContents, content.Description,true);
+                    // layout that ends up in an expander appended to mainStack, or, for a section
+                    // inside a section, to the enclosing section's layout.
+                    AddContentToView(SectionContents, content.Description,true, isNested ? nestedStackLayout : mainStack);
                 }
                 else
                 {
@@ -304,9 +304,9 @@ namespace CYTAREX.Pages
                 box.GestureRecognizers.Add(expanderGesture);
                 expander.Content = nestedStackLayout;
 
-                // Each expander gets its own ScrollView before it is added to the page stack.
+                // Each expander gets its own ScrollView before it is added to the enclosing stack.
                 ScrollView scroll = new ScrollView() { Content = expander };
-                mainStack.Children.Add(scroll);
+                parentStack.Children.Add(scroll);
             }
         }
         /// <summary>

@@ -34,7 +34,8 @@ namespace CYTAREX.Pages
             {
                 // Only the first ContentObj named IntroductionText is shown; an empty or null Text
                 // leaves the label unchanged.
-                var contents = Realm.GetInstance(config).All<ContentObj>().Where(c => c.Name == "IntroductionText");
+                using var realm = Realm.GetInstance(config);
+                var contents = realm.All<ContentObj>().Where(c => c.Name == "IntroductionText");
                 if (contents != null && contents.Count() > 0)
                 {
                     try

@@ -79,7 +79,8 @@ namespace CYTAREX.Pages
             try
             {
 
-                var TOS = Realms.Realm.GetInstance(config).All<ContentObj>().Where(c => c.Name == "TOS");
+                using var realm = Realms.Realm.GetInstance(config);
+                var TOS = realm.All<ContentObj>().Where(c => c.Name == "TOS");
                 // When several entries are named "TOS", only the first one is shown.
                 if (TOS != null && TOS.Count() > 0)
                 {

@@ -53,7 +53,7 @@ namespace CYTAREX.Pages
 
             try
             {
-                var realm = Realm.GetInstance(config);
+                using var realm = Realm.GetInstance(config);
 
                 // Only top-level headings are read here; their children are added right after each
                 // parent, giving parent-then-children order in the list.
@@ -70,7 +70,7 @@ namespace CYTAREX.Pages
                             try
                             {
                                 // Only the first stored content with a matching name is indexed;
-                                // if the JSON cannot be parsed, the exception is swallowed and the
+                                // if the JSON cannot be parsed, the error is written out and the
                                 // text is just the heading name.
                                 Contents[] delsObj = Contents.FromJson(parentDownload.ToList().First().Text).content;
                                 for (int i = 0; i < delsObj.Count(); i++)
@@ -88,14 +88,14 @@ namespace CYTAREX.Pages
                                         for (int j = 0; j < item.SectionContent.Count(); j++)
                                         {
                                             var secItem = item.SectionContent[j];
-                                            text = text + Regex.Replace(secItem.Text, "<.*?>", string.Empty);
+                                            text = text + Regex.Replace(secItem.Text ?? string.Empty, "<.*?>", string.Empty);
                                         }
                                     }
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
-
+                                Console.WriteLine($"Error reading the content of {parent.Name}. {ex.Message}");
                             }
 
                         }
@@ -128,14 +128,14 @@ namespace CYTAREX.Pages
                                                 for (int j = 0; j < item.SectionContent.Count(); j++)
                                                 {
                                                     var secItem = item.SectionContent[j];
-                                                    childText = childText + Regex.Replace(secItem.Text, "<.*?>", string.Empty);
+                                                    childText = childText + Regex.Replace(secItem.Text ?? string.Empty, "<.*?>", string.Empty);
                                                 }
                                             }
                                         }
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
-
+                                        Console.WriteLine($"Error reading the content of {child.Name}. {ex.Message}");
                                     }
 
                                 }

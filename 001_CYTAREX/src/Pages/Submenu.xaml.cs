@@ -26,8 +26,9 @@ namespace CYTAREX.Pages
             var config = new RealmConfiguration(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "default.realm"));
             try
             {
+                using var realm = Realm.GetInstance(config);
                 var list = new List<ListItem>();
-                foreach (Heading parent in Realm.GetInstance(config).All<Heading>().Where(h => h.Type == type && h.Parent == null).OrderBy(h => h.Name))
+                foreach (Heading parent in realm.All<Heading>().Where(h => h.Type == type && h.Parent == null).OrderBy(h => h.Name))
                 {
                     list.Add(new ListItem { Name = parent.Name, TextColor = Color.Black, NameHolder = parent.Name });
                     foreach (Heading child in parent.Children)
