@@ -129,7 +129,7 @@ namespace CYTAREX.Tests
             Assert.Equal(new[] { "[ ] Photograph the hair in place", "[ ] Lift it with forceps", "[ ] Package it in a bindle" }, Rows());
             Assert.Contains("[x] Lift it with forceps", Tap("Lift it"));
             Assert.Contains("[ ] Photograph the hair in place", phone.Screen);
-            // The list clears its selection, as it does when its rows are reset.
+            // Clearing the list's selection leaves every line as it was.
             ((ListView)((ContentPage)Application.Current.MainPage.Navigation.NavigationStack.Last()).Content).SelectedItem = null;
             Assert.Contains("[ ] Lift it with forceps", Tap("Lift it"));
         }
