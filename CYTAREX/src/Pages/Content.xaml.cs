@@ -270,11 +270,11 @@ namespace CYTAREX.Pages
                 };
                 // The transparent 25-high spacer under the header leaves room for the taller bars
                 // so they do not overlap the expanded content.
-                var hostogram = new BoxView { Color = Xamarin.Forms.Color.Transparent, HeightRequest = 25 };
+                var spacer = new BoxView { Color = Xamarin.Forms.Color.Transparent, HeightRequest = 25 };
 
                 
                 box.Children.Add(boxExpanderTitle);
-                box.Children.Add(hostogram);
+                box.Children.Add(spacer);
 
 
 
@@ -386,18 +386,18 @@ namespace CYTAREX.Pages
 
             };
             // The 10-high spacer separates consecutive button rows.
-            var hostogram = new BoxView { Color = Xamarin.Forms.Color.Transparent, HeightRequest = 10 };
+            var spacer = new BoxView { Color = Xamarin.Forms.Color.Transparent, HeightRequest = 10 };
 
 
             stack.Children.Add(box);
-            stack.Children.Add(hostogram);
+            stack.Children.Add(spacer);
 
 
             // The recognizer is attached to the whole row, so a tap anywhere on it counts.
-            addGestureListenenrToLayout(box, linkContent);
+            addGestureListenerToLayout(box, linkContent);
 
         }
-        void addGestureListenenrToLayout(StackLayout stack, CYTAREX.Models.Contents linkContent)
+        void addGestureListenerToLayout(StackLayout stack, CYTAREX.Models.Contents linkContent)
         {
             var tapGestureRecognizer = new TapGestureRecognizer();
             // Any type other than video, checklist or link gets a recognizer with no handler, so

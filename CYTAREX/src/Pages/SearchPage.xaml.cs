@@ -72,11 +72,11 @@ namespace CYTAREX.Pages
                                 // Only the first stored content with a matching name is indexed;
                                 // if the JSON cannot be parsed, the error is written out and the
                                 // text is just the heading name.
-                                Contents[] delsObj = Contents.FromJson(parentDownload.ToList().First().Text).content;
-                                for (int i = 0; i < delsObj.Count(); i++)
+                                Contents[] contentItems = Contents.FromJson(parentDownload.ToList().First().Text).content;
+                                for (int i = 0; i < contentItems.Count(); i++)
                                 {
 
-                                    var item = delsObj[i];
+                                    var item = contentItems[i];
                                     if (item.Type.ToLower().Equals("text"))
                                     {
                                         // Removes anything between angle brackets, non-greedy, so
@@ -114,11 +114,11 @@ namespace CYTAREX.Pages
                                 {
                                     try
                                     {
-                                        Contents[] delsObj = Contents.FromJson(childDownload.ToList().First().Text).content;
-                                        for (int i = 0; i < delsObj.Count(); i++)
+                                        Contents[] contentItems = Contents.FromJson(childDownload.ToList().First().Text).content;
+                                        for (int i = 0; i < contentItems.Count(); i++)
                                         {
 
-                                            var item = delsObj[i];
+                                            var item = contentItems[i];
                                             if (item.Type.ToLower().Equals("text"))
                                             {
                                                 childText = childText + Regex.Replace(item.Text, "<.*?>", string.Empty);
