@@ -150,13 +150,11 @@ namespace CYTAREX.Pages
                 }
                 else if (content.Type.Equals("section", StringComparison.OrdinalIgnoreCase))
                 {
-                    var nestedStack = new StackLayout();
-                    CYTAREX.Models.Contents[] SectionContents = content.SectionContent;
                     // A section renders through a recursive call with isNested set. Its
                     // Description becomes the header text, and its items go into a new nested
                     // layout that ends up in an expander appended to mainStack, or, for a section
                     // inside a section, to the enclosing section's layout.
-                    AddContentToView(SectionContents, content.Description,true, isNested ? nestedStackLayout : mainStack);
+                    AddContentToView(content.SectionContent, content.Description,true, isNested ? nestedStackLayout : mainStack);
                 }
                 else
                 {

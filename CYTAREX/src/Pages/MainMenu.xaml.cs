@@ -84,8 +84,7 @@ namespace CYTAREX.Pages
                 // When several entries are named "TOS", only the first one is shown.
                 if (TOS != null && TOS.Count() > 0)
                 {
-                    var list = TOS.ToList();
-                    await DisplayAlert("Terms of Use", list.First().Text, "OK");
+                    await DisplayAlert("Terms of Use", TOS.ToList().First().Text, "OK");
                 }
 
             }
